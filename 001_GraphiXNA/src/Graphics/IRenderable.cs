@@ -1,0 +1,7 @@
+namespace GraphiXNA.Graphics
+{
+    public interface IRenderable
+    {
+        void Draw();
+    }
+}

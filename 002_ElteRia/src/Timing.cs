@@ -1,0 +1,78 @@
+using Microsoft.Xna.Framework.Content;
+
+namespace ElteRia
+{
+    public class Timing
+    {
+        float startBeat;
+        public float StartBeat
+        {
+            set { startBeat = value; }
+            get { return startBeat; }
+        }
+
+        float endBeat;
+        public float EndBeat
+        {
+            set { endBeat = value; }
+            get { return endBeat; }
+        }
+
+        float fadeInBeats;
+        public float FadeInBeats
+        {
+            set { fadeInBeats = value; }
+            get { return fadeInBeats; }
+        }
+
+        float fadeOutBeats;
+        public float FadeOutBeats
+        {
+            set { fadeOutBeats = value; }
+            get { return fadeOutBeats; }
+        }
+
+        float fadeInIncrement;
+        public float FadeInIncrement
+        {
+            set { fadeInIncrement = value; }
+            get { return fadeInIncrement; }
+        }
+
+        float fadeOutDecrement;
+        public float FadeOutDecrement
+        {
+            set { fadeOutDecrement = value; }
+            get { return fadeOutDecrement; }
+        }
+
+        float fadeOutBegin;
+        public float FadeOutBegin
+        {
+            set { fadeOutBegin = value; }
+            get { return fadeOutBegin; }
+        }
+
+        public Timing() : this(0, 0, 0, 0, 0, 0) { }
+
+        public Timing(float StartBeat, float EndBeat) : this(0, StartBeat, EndBeat, 0, 0, 0) { }
+
+        public Timing(float SceneStartBeat, float StartBeat, float EndBeat, float FadeInBeats, float FadeOutBeats, 
+            float MillisecondPerBeat)
+        {
+            startBeat = StartBeat;
+            endBeat = EndBeat;
+            fadeInBeats = FadeInBeats;
+            fadeOutBeats = FadeOutBeats;
+
+            float quarterSecond = (float)MillisecondPerBeat / (float)1000;
+            float fadeInTime = fadeInBeats * quarterSecond;
+            fadeInIncrement = (float)255 / fadeInTime;
+            float fadeOutTime = fadeOutBeats * quarterSecond;
+            fadeOutDecrement = (float)255 / fadeOutTime;
+            float duration = (endBeat - SceneStartBeat) * quarterSecond;
+            fadeOutBegin = duration - fadeOutTime;
+        }
+    }
+
+}

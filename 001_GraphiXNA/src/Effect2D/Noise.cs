@@ -31,7 +31,7 @@ namespace GraphiXNA.Effect2D
         {
             Effect catched = this.ContentManager.Perturb;
 
-            this.NoiseTexture = this.ResourceManager.GetNoise0Texture(GraphicsDevice);
+            this.NoiseTexture = ResourceManager.GetNoise0Texture(GraphicsDevice);
             this.parameter_Noise = catched.Parameters["Noise"];
             this.parameter_NoiseScale = catched.Parameters["NoiseScale"];
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
@@ -42,6 +43,14 @@ namespace Tests
                 Environment.SetEnvironmentVariable("XNA_TRACE", null);
             }
             return writer.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("draw ")).ToArray();
+        }
+
+        /// <summary>Loads the tests' own placeholder art, as a game's ContentManager does.</summary>
+        public static T Load<T>(GraphicsDevice device, string asset)
+        {
+            GameServiceContainer services = new GameServiceContainer();
+            services.AddService(typeof(IGraphicsDeviceService), new global::GraphiXNA.InternalGraphicsDeviceService(device));
+            return new ContentManager(services, "TestContent").Load<T>(asset);
         }
 
         public static GameTime Time(double totalSeconds, double elapsedSeconds)

@@ -40,6 +40,11 @@ namespace Microsoft.Xna.Framework
             return new Matrix(scale, 0, 0, 0, 0, scale, 0, 0, 0, 0, scale, 0, 0, 0, 0, 1);
         }
 
+        public static Matrix CreateScale(Vector3 scales)
+        {
+            return new Matrix(scales.X, 0, 0, 0, 0, scales.Y, 0, 0, 0, 0, scales.Z, 0, 0, 0, 0, 1);
+        }
+
         public static Matrix CreateRotationX(float radians)
         {
             float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);

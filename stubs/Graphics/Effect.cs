@@ -230,6 +230,7 @@ namespace Microsoft.Xna.Framework.Graphics
 float4x4 World;
 float4x4 View;
 float4x4 Projection;
+float3 DiffuseColor = { 1, 1, 1 };
 bool LightingEnabled;
 bool TextureEnabled;
 texture Texture;
@@ -243,6 +244,7 @@ technique BasicEffect { pass Pass0 { } }";
         public Matrix World { get { return Parameters["World"].GetValueMatrix(); } set { Parameters["World"].SetValue(value); } }
         public Matrix View { get { return Parameters["View"].GetValueMatrix(); } set { Parameters["View"].SetValue(value); } }
         public Matrix Projection { get { return Parameters["Projection"].GetValueMatrix(); } set { Parameters["Projection"].SetValue(value); } }
+        public Vector3 DiffuseColor { get { return Parameters["DiffuseColor"].GetValueVector3(); } set { Parameters["DiffuseColor"].SetValue(value); } }
         public bool LightingEnabled { get { return Parameters["LightingEnabled"].GetValueBoolean(); } set { Parameters["LightingEnabled"].SetValue(value); } }
         public bool TextureEnabled { get { return Parameters["TextureEnabled"].GetValueBoolean(); } set { Parameters["TextureEnabled"].SetValue(value); } }
         public Texture2D Texture { get { return Parameters["Texture"].GetValueTexture2D(); } set { Parameters["Texture"].SetValue(value); } }

@@ -148,6 +148,24 @@ namespace Microsoft.Xna.Framework.Graphics
         };
     }
 
+    public struct VertexPositionColor
+    {
+        public Vector3 Position;
+        public Color Color;
+
+        public VertexPositionColor(Vector3 position, Color color)
+        {
+            Position = position;
+            Color = color;
+        }
+
+        public static readonly VertexElement[] VertexElements =
+        {
+            new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
+            new VertexElement(0, 12, VertexElementFormat.Color, VertexElementMethod.Default, VertexElementUsage.Color, 0),
+        };
+    }
+
     public struct VertexPositionNormalTexture
     {
         public Vector3 Position;

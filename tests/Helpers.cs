@@ -29,6 +29,12 @@ namespace Tests
         /// <summary>The device's draw trace (XNA_TRACE=1) while action runs.</summary>
         public static string[] Trace(Action action)
         {
+            return Output(action).Where(l => l.StartsWith("draw ")).ToArray();
+        }
+
+        /// <summary>What action prints, with the device's trace on.</summary>
+        public static string[] Output(Action action)
+        {
             TextWriter console = Console.Out;
             StringWriter writer = new StringWriter();
             Environment.SetEnvironmentVariable("XNA_TRACE", "1");
@@ -42,7 +48,15 @@ namespace Tests
                 Console.SetOut(console);
                 Environment.SetEnvironmentVariable("XNA_TRACE", null);
             }
-            return writer.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("draw ")).ToArray();
+            return writer.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.TrimEnd('\r')).ToArray();
+        }
+
+        /// <summary>The demo with its device, before its content is loaded.</summary>
+        public static global::ElteRia.Demo CreateDemo()
+        {
+            global::ElteRia.Demo demo = new global::ElteRia.Demo();
+            ((IGraphicsDeviceManager)demo.Services.GetService(typeof(IGraphicsDeviceManager))).CreateDevice();
+            return demo;
         }
 
         /// <summary>Loads the tests' own placeholder art, as a game's ContentManager does.</summary>

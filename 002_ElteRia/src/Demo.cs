@@ -75,13 +75,13 @@ namespace ElteRia
             }
             scene.SnakesAlive = new SnakesAlive(GraphicsDevice, Content, 3);
             scene.SnakesAlive.ExplodeBeat = 13;
-            scene.PartyPics = new PartyPics(GraphicsDevice, Content, new List<string> { @"Textures\PartyPics\party1", @"Textures\PartyPics\party2", @"Textures\PartyPics\party3" }, 300);
+            scene.PartyPics = new PartyPics(GraphicsDevice, Content, cardEffect, new List<string> { @"Textures\PartyPics\party1", @"Textures\PartyPics\party2", @"Textures\PartyPics\party3" }, 300);
 
             foreach (Object3dManager s in scenes)
                 s.Load(Content, millisecondPerBeat);
         }
 
-        Object3dManager NewScene(float startBeat, float endBeat, string path)
+        internal Object3dManager NewScene(float startBeat, float endBeat, string path)
         {
             Object3dManager scene = new Object3dManager(this);
             scene.TimingList.Add(new Timing(startBeat, startBeat, endBeat, 1, 1, soundManager.MillisecondPerBeat));

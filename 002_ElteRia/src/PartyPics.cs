@@ -16,9 +16,8 @@ namespace ElteRia
         List<TexturedQuad> quads = new List<TexturedQuad>();
         float angle;
 
-        public PartyPics(GraphicsDevice graphicsDevice, ContentManager content, List<string> pictureAssets, float radius)
+        public PartyPics(GraphicsDevice graphicsDevice, ContentManager content, BasicEffect effect, List<string> pictureAssets, float radius)
         {
-            BasicEffect effect = new BasicEffect(graphicsDevice, null);
             float halfWidth = radius * 0.4f;
 
             for (int i = 0; i < pictureAssets.Count; i++)

@@ -1,7 +1,8 @@
 // Stand-in for the Microsoft XNA Framework 3.1, not the real one: a headless graphics device. It keeps the state
 // that is set on it, checks each draw call against the buffers that are set (as a device would, it throws on a
 // range that they don't hold) and rasterises nothing. With XNA_TRACE=1 it prints one line per draw call: the
-// effect (asset name) and technique in use, the primitive type and count, and the render target.
+// effect (asset name) and technique in use, the primitive type and count, the render target, and the texture set
+// on sampler 0 (its asset name, or the render target it comes from).
 using System;
 using System.Collections.Generic;
 
@@ -217,7 +218,8 @@ namespace Microsoft.Xna.Framework.Graphics
                 return;
             Effect effect = ActivePass.Effect;
             Console.WriteLine("draw " + (effect.Name ?? effect.GetType().Name) + "/" + effect.CurrentTechnique.Name + " "
-                + primitiveType + " x" + primitiveCount + " -> " + (renderTargets[0] == null ? "backbuffer" : renderTargets[0].ToString()));
+                + primitiveType + " x" + primitiveCount + " -> " + (renderTargets[0] == null ? "backbuffer" : renderTargets[0].ToString())
+                + (Textures[0] == null ? "" : " with " + Textures[0].Name));
         }
     }
 }

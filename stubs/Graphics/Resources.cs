@@ -70,6 +70,7 @@ namespace Microsoft.Xna.Framework.Graphics
             : base(graphicsDevice, width, height)
         {
             texture = new Texture2D(graphicsDevice, width, height);
+            texture.Name = ToString();
         }
 
         public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, RenderTargetUsage usage)

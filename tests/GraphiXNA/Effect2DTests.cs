@@ -42,7 +42,7 @@ namespace Tests.GraphiXNA
         {
             if (parameter == null)
                 return;
-            EffectParameter p = ResourceManager.FindBy(device).GetType().GetProperty(asset).GetValue(ResourceManager.FindBy(device)) is Effect e ? e.Parameters[parameter] : null;
+            EffectParameter p = ((Effect)typeof(ResourceManager).GetProperty(asset).GetValue(ResourceManager.FindBy(device))).Parameters[parameter];
             object actual = value is float ? p.GetValueSingle() : value is Vector2 ? p.GetValueVector2() : (object)p.GetValueVector3();
             Assert.Equal(value, actual);
         }
@@ -58,8 +58,7 @@ namespace Tests.GraphiXNA
 
             string[] trace = Xna.Trace(() => effect.Draw(source));
 
-            Assert.Equal(new[] { "draw Effects\\" + asset + "/" + technique + " TriangleStrip x2 -> backbuffer" }, trace);
-            Assert.Same(source.GetTexture(), device.Textures[0]);
+            Assert.Equal(new[] { "draw Effects\\" + asset + "/" + technique + " TriangleStrip x2 -> backbuffer with " + source.GetTexture().Name }, trace);
             AssertParameter(device, asset, parameter, value);
         }
 

@@ -167,8 +167,7 @@ namespace Tests.GraphiXNA
             GraphicsDevice device = Xna.CreateDevice();
             string[] trace = Xna.Trace(new Logo(device).Draw);
 
-            Assert.Equal(new[] { "draw Effects\\NoPostProcess/NoPostProcess TriangleStrip x2 -> backbuffer" }, trace);
-            Assert.Same(ResourceManager.GetLogoTexture(device), device.Textures[0]);
+            Assert.Equal(new[] { "draw Effects\\NoPostProcess/NoPostProcess TriangleStrip x2 -> backbuffer with Textures\\Logo" }, trace);
         }
     }
 }

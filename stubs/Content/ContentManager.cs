@@ -103,29 +103,26 @@ namespace Microsoft.Xna.Framework.Content
             }
         }
 
-        public virtual void Unload() { loadedAssets.Clear(); }
-
     }
 
     public sealed class ContentReader
     {
         private IEnumerator<string> lines;
+        private string assetName;
 
         internal ContentReader(ContentManager contentManager, string assetName, IEnumerable<string> lines)
         {
             ContentManager = contentManager;
-            AssetName = assetName;
+            this.assetName = assetName;
             this.lines = lines.GetEnumerator();
         }
 
         public ContentManager ContentManager { get; private set; }
 
-        public string AssetName { get; private set; }
-
         public string ReadString()
         {
             if (!lines.MoveNext())
-                throw new EndOfStreamException("Unable to read beyond the end of " + AssetName + ".");
+                throw new EndOfStreamException("Unable to read beyond the end of " + assetName + ".");
             return lines.Current;
         }
 
@@ -148,7 +145,7 @@ namespace Microsoft.Xna.Framework.Content
             string line = ReadString();
             float[] values = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
             if (values.Length != count)
-                throw new FormatException("Expected " + count + " values in \"" + line + "\" of " + AssetName + ".");
+                throw new FormatException("Expected " + count + " values in \"" + line + "\" of " + assetName + ".");
             return values;
         }
     }

@@ -56,8 +56,6 @@ namespace Microsoft.Xna.Framework
 
         public Game Game { get; private set; }
 
-        public bool Enabled { get; set; } = true;
-
         public virtual void Initialize() { }
 
         public virtual void Update(GameTime gameTime) { }
@@ -69,8 +67,6 @@ namespace Microsoft.Xna.Framework
         public DrawableGameComponent(Game game) : base(game) { }
 
         public GraphicsDevice GraphicsDevice { get { return Game.GraphicsDevice; } }
-
-        public bool Visible { get; set; } = true;
 
         public override void Initialize() { LoadContent(); }
 
@@ -155,7 +151,6 @@ namespace Microsoft.Xna.Framework
                     manager.EndDraw();
                 }
             }
-            UnloadContent();
         }
 
         public void Exit() { exitRequested = true; }
@@ -170,14 +165,12 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void LoadContent() { }
 
-        protected virtual void UnloadContent() { Content.Unload(); }
-
         protected virtual void Update(GameTime gameTime)
         {
             foreach (IGameComponent component in new List<IGameComponent>(Components))
             {
                 GameComponent updateable = component as GameComponent;
-                if (updateable != null && updateable.Enabled)
+                if (updateable != null)
                     updateable.Update(gameTime);
             }
         }
@@ -187,7 +180,7 @@ namespace Microsoft.Xna.Framework
             foreach (IGameComponent component in new List<IGameComponent>(Components))
             {
                 DrawableGameComponent drawable = component as DrawableGameComponent;
-                if (drawable != null && drawable.Visible)
+                if (drawable != null)
                     drawable.Draw(gameTime);
             }
         }

@@ -113,8 +113,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         /// <summary>The parameter of that name, or null where the effect declares none.</summary>
         public EffectParameter this[string name] { get { return parameters.FirstOrDefault(p => p.Name == name); } }
-
-        public int Count { get { return parameters.Count; } }
     }
 
     public sealed class EffectParameter
@@ -145,7 +143,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetValue(float[] value) { Set(value, "float|half"); }
         public void SetValue(Vector2 value) { Set(value, "float2|half2"); }
         public void SetValue(Vector3 value) { Set(value, "float3|half3"); }
-        public void SetValue(Vector4 value) { Set(value, "float4|half4"); }
         public void SetValue(Matrix value) { Set(value, "float4x4|matrix"); }
         public void SetValueTranspose(Matrix value) { SetValue(Matrix.Transpose(value)); }
 
@@ -172,10 +169,6 @@ namespace Microsoft.Xna.Framework.Graphics
         internal EffectTechniqueCollection(List<EffectTechnique> techniques) { this.techniques = techniques; }
 
         public EffectTechnique this[int index] { get { return techniques[index]; } }
-
-        public EffectTechnique this[string name] { get { return techniques.FirstOrDefault(t => t.Name == name); } }
-
-        public int Count { get { return techniques.Count; } }
     }
 
     public sealed class EffectTechnique
@@ -245,10 +238,9 @@ technique BasicEffect { pass Pass0 { } }";
         public Matrix View { get { return Parameters["View"].GetValueMatrix(); } set { Parameters["View"].SetValue(value); } }
         public Matrix Projection { get { return Parameters["Projection"].GetValueMatrix(); } set { Parameters["Projection"].SetValue(value); } }
         public Vector3 DiffuseColor { get { return Parameters["DiffuseColor"].GetValueVector3(); } set { Parameters["DiffuseColor"].SetValue(value); } }
-        public bool LightingEnabled { get { return Parameters["LightingEnabled"].GetValueBoolean(); } set { Parameters["LightingEnabled"].SetValue(value); } }
         public bool TextureEnabled { get { return Parameters["TextureEnabled"].GetValueBoolean(); } set { Parameters["TextureEnabled"].SetValue(value); } }
         public Texture2D Texture { get { return Parameters["Texture"].GetValueTexture2D(); } set { Parameters["Texture"].SetValue(value); } }
 
-        public void EnableDefaultLighting() { LightingEnabled = true; }
+        public void EnableDefaultLighting() { Parameters["LightingEnabled"].SetValue(true); }
     }
 }

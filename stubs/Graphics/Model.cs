@@ -16,7 +16,6 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         public int Index { get; private set; }
-        public ModelBone Parent { get; internal set; }
         public Matrix Transform { get; set; }
     }
 
@@ -106,13 +105,11 @@ namespace Microsoft.Xna.Framework.Graphics
         public ModelBoneCollection Bones { get; private set; }
         public ModelMeshCollection Meshes { get; private set; }
 
+        /// <summary>Blank models have only a root bone, so each bone's absolute transform is its own.</summary>
         public void CopyAbsoluteBoneTransformsTo(Matrix[] destinationBoneTransforms)
         {
             for (int i = 0; i < Bones.Count; i++)
-            {
-                ModelBone bone = Bones[i];
-                destinationBoneTransforms[i] = bone.Parent == null ? bone.Transform : bone.Transform * destinationBoneTransforms[bone.Parent.Index];
-            }
+                destinationBoneTransforms[i] = Bones[i].Transform;
         }
 
         /// <summary>The blank model that stands for missing art.</summary>

@@ -20,8 +20,6 @@ namespace Microsoft.Xna.Framework.Input
         public KeyboardState(params Keys[] keys) { pressed = keys; }
 
         public bool IsKeyDown(Keys key) { return pressed != null && pressed.Contains(key); }
-
-        public bool IsKeyUp(Keys key) { return !IsKeyDown(key); }
     }
 
     public static class Keyboard

@@ -48,37 +48,23 @@ namespace Tests.GraphiXNA
         }
 
         [Theory, MemberData(nameof(Effects))]
-        public void DrawPostProcessesTheTextureWithTheEffectAndItsValues(Func<GraphicsDevice, Effect2D> create, string asset, string technique, string parameter, object value)
-        {
-            GraphicsDevice device = Xna.CreateDevice();
-            Effect2D effect = create(device);
-            DrawTarget source = new DrawTarget(device, 800, 600);
-            source.Begin();
-            source.End();
-
-            string[] trace = Xna.Trace(() => effect.Draw(source));
-
-            Assert.Equal(new[] { "draw Effects\\" + asset + "/" + technique + " TriangleStrip x2 -> backbuffer with " + source.GetTexture().Name }, trace);
-            AssertParameter(device, asset, parameter, value);
-        }
-
-        [Theory, MemberData(nameof(Effects))]
-        public void ApplyEffectDrawsTheTargetsTextureBackIntoIt(Func<GraphicsDevice, Effect2D> create, string asset, string technique, string parameter, object value)
+        public void EachEffectPostProcessesATextureDirectlyAndThroughADrawTarget(Func<GraphicsDevice, Effect2D> create, string asset, string technique, string parameter, object value)
         {
             GraphicsDevice device = Xna.CreateDevice();
             Effect2D effect = create(device);
             DrawTarget target = new DrawTarget(device, 400, 300);
             target.Begin();
             target.End();
-
-            string[] trace = Xna.Trace(() => target.ApplyEffect(effect));
-
-            Assert.Single(trace);
-            Assert.StartsWith("draw Effects\\" + asset + "/" + technique + " TriangleStrip x2 -> RenderTarget2D#", trace[0]);
-            Assert.EndsWith(" 400x300", trace[0]);
-            Assert.Null(device.GetRenderTarget(0));
             Texture2D texture = target;
-            Assert.Equal(400, texture.Width);
+
+            string[] direct = Xna.Trace(() => effect.Draw(texture));
+            string[] applied = Xna.Trace(() => target.ApplyEffect(effect));
+
+            string draw = "draw Effects\\" + asset + "/" + technique + " TriangleStrip x2 -> ";
+            Assert.Equal(new[] { draw + "backbuffer with " + texture.Name }, direct);
+            Assert.Equal(new[] { draw + texture.Name + " with " + texture.Name }, applied);
+            Assert.Null(device.GetRenderTarget(0));
+            Assert.Same(texture, target.GetTexture());
             AssertParameter(device, asset, parameter, value);
         }
 

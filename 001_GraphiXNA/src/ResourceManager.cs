@@ -33,30 +33,30 @@ namespace GraphiXNA
             Content = new ContentManager(services, "GraphiXNAContent");
         }
 
-        private Effect Effect(string name) { return Content.Load<Effect>("Effects\\" + name); }
+        private Effect LoadEffect(string name) { return Content.Load<Effect>("Effects\\" + name); }
 
-        public Effect AverageBlur { get { return Effect("AverageBlur"); } }
-        public Effect ContrastAdjust { get { return Effect("ContrastAdjust"); } }
-        public Effect Embossed { get { return Effect("Embossed"); } }
-        public Effect Gloom { get { return Effect("Gloom"); } }
-        public Effect HeatHaze { get { return Effect("HeatHaze"); } }
-        public Effect Monochrome { get { return Effect("Monochrome"); } }
-        public Effect Perturb { get { return Effect("Perturb"); } }
-        public Effect Pinch { get { return Effect("Pinch"); } }
-        public Effect GrowablePoissonDisc { get { return Effect("GrowablePoissonDisc"); } }
-        public Effect Ripple { get { return Effect("Ripple"); } }
-        public Effect Sharpen { get { return Effect("Sharpen"); } }
-        public Effect ToneMapping { get { return Effect("ToneMapping"); } }
-        public Effect GaussianBlur { get { return Effect("GaussianBlur"); } }
-        public Effect RadialBlur { get { return Effect("RadialBlur"); } }
-        public Effect Pixelate { get { return Effect("Pixelate"); } }
+        public Effect AverageBlur { get { return LoadEffect("AverageBlur"); } }
+        public Effect ContrastAdjust { get { return LoadEffect("ContrastAdjust"); } }
+        public Effect Embossed { get { return LoadEffect("Embossed"); } }
+        public Effect Gloom { get { return LoadEffect("Gloom"); } }
+        public Effect HeatHaze { get { return LoadEffect("HeatHaze"); } }
+        public Effect Monochrome { get { return LoadEffect("Monochrome"); } }
+        public Effect Perturb { get { return LoadEffect("Perturb"); } }
+        public Effect Pinch { get { return LoadEffect("Pinch"); } }
+        public Effect GrowablePoissonDisc { get { return LoadEffect("GrowablePoissonDisc"); } }
+        public Effect Ripple { get { return LoadEffect("Ripple"); } }
+        public Effect Sharpen { get { return LoadEffect("Sharpen"); } }
+        public Effect ToneMapping { get { return LoadEffect("ToneMapping"); } }
+        public Effect GaussianBlur { get { return LoadEffect("GaussianBlur"); } }
+        public Effect RadialBlur { get { return LoadEffect("RadialBlur"); } }
+        public Effect Pixelate { get { return LoadEffect("Pixelate"); } }
 
         /// <summary>
         /// The shared effect, or a copy of it of the caller's own when clone is set.
         /// </summary>
         private static Effect GetEffect(GraphicsDevice graphicsDevice, string name, bool clone)
         {
-            Effect effect = FindBy(graphicsDevice).Effect(name);
+            Effect effect = FindBy(graphicsDevice).LoadEffect(name);
             return clone ? effect.Clone(graphicsDevice) : effect;
         }
 

@@ -7,12 +7,6 @@ namespace ElteRia
     /// </summary>
     public class SoundManager
     {
-        private float beatsPerMinute;
-        public float BeatsPerMinute
-        {
-            get { return beatsPerMinute; }
-        }
-
         private float millisecondPerBeat;
         public float MillisecondPerBeat
         {
@@ -38,7 +32,6 @@ namespace ElteRia
 
         public SoundManager(float BeatsPerMinute)
         {
-            beatsPerMinute = BeatsPerMinute;
             millisecondPerBeat = 60000.0f / BeatsPerMinute;
         }
 

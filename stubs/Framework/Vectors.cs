@@ -14,8 +14,6 @@ namespace Microsoft.Xna.Framework
 
         public static Vector2 Zero { get { return new Vector2(0, 0); } }
 
-        public float Length() { return (float)Math.Sqrt(X * X + Y * Y); }
-
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.X + b.X, a.Y + b.Y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
         public static Vector2 operator *(Vector2 a, float s) { return new Vector2(a.X * s, a.Y * s); }
@@ -54,8 +52,6 @@ namespace Microsoft.Xna.Framework
         }
 
         public static float Dot(Vector3 a, Vector3 b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
-
-        public static float Distance(Vector3 a, Vector3 b) { return (a - b).Length(); }
 
         public static Vector3 Multiply(Vector3 value, float scale) { return value * scale; }
 

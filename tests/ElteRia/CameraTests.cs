@@ -10,7 +10,7 @@ namespace Tests.ElteRia
     {
         static void AssertNear(Vector3 expected, Vector3 actual)
         {
-            Assert.True(Vector3.Distance(expected, actual) < 1e-3f, "expected " + expected + ", got " + actual);
+            Assert.True((expected - actual).Length() < 1e-3f, "expected " + expected + ", got " + actual);
         }
 
         static XMLKeyFrame Frame(float x, float y, float z)

@@ -94,8 +94,8 @@ namespace Tests.ElteRia
             Assert.Same(torus.Texture, torusEffect.Texture);
             Assert.Null(sphereEffect.Texture);
             Assert.Equal(camera.Projection, torusEffect.Projection);
-            Assert.True(Vector3.Distance(new Vector3(0, 0, -20), Vector3.Transform(Vector3.Right, torusEffect.World)) < 1e-3f);
-            Assert.True(Vector3.Distance(new Vector3(0, 20, -200), sphereEffect.World.Translation) < 1e-3f);
+            Assert.True((new Vector3(0, 0, -20) - Vector3.Transform(Vector3.Right, torusEffect.World)).Length() < 1e-3f);
+            Assert.True((new Vector3(0, 20, -200) - sphereEffect.World.Translation).Length() < 1e-3f);
         }
 
         [Fact]

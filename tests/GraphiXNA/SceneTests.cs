@@ -14,7 +14,7 @@ namespace Tests.GraphiXNA
     {
         static void AssertNear(Vector3 expected, Vector3 actual)
         {
-            Assert.True(Vector3.Distance(expected, actual) < 1e-4f, "expected " + expected + ", got " + actual);
+            Assert.True((expected - actual).Length() < 1e-4f, "expected " + expected + ", got " + actual);
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public sealed class VertexStreamCollection
     {
-        private VertexStream[] streams = { new VertexStream(), new VertexStream() };
+        private VertexStream[] streams = { new VertexStream() };
 
         public VertexStream this[int index] { get { return streams[index]; } }
     }

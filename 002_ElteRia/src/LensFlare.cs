@@ -17,7 +17,7 @@ namespace ElteRia
         Texture2D glowSprite;
         Texture2D[] flareSprites;
 
-        public Vector3 LightDirection = Vector3.Normalize(new Vector3(-1, -0.1f, 0.3f));
+        public Vector3 LightDirection = Vector3.Normalize(new Vector3(0.3f, -0.1f, 1));
 
         Vector2 lightPosition;
         float occlusionAlpha;

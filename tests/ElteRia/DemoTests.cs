@@ -19,6 +19,7 @@ namespace Tests.ElteRia
             Assert.Contains(output, l => l.StartsWith("draw Effects\\Pixelate/"));
             Assert.Contains(output, l => l.StartsWith("draw Effects\\HeatHaze/"));
             Assert.Contains(output, l => l.StartsWith("draw Shaders\\Line\\line/"));
+            Assert.Contains(output, l => l.EndsWith(" with Textures\\LensFlare\\glow"));
             Assert.Contains(output, l => l.StartsWith("ElteRia ") && l.EndsWith(" fps"));
         }
 

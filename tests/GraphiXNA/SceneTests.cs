@@ -82,7 +82,7 @@ namespace Tests.GraphiXNA
             {
                 "draw Effects\\TextureMapping/TextureMapping TriangleList x24 -> backbuffer",
                 "draw Effects\\TextureMapping/TextureMapping TriangleStrip x106 -> backbuffer",
-                "draw Effects\\TextureMapping/TextureMapping TriangleStrip x382 -> backbuffer",
+                "draw Effects\\TextureMapping/TextureMapping TriangleList x128 -> backbuffer",
             }, trace);
             Effect effect = ResourceManager.GetTextureMappingEffect(device, false);
             Assert.Equal(world * camera.ViewProjection, effect.Parameters["WorldViewProjection"].GetValueMatrix());
@@ -115,7 +115,7 @@ namespace Tests.GraphiXNA
                 goochy.End();
             });
 
-            Assert.Equal(new[] { "draw Effects\\Goochy/" + technique + " TriangleStrip x94 -> backbuffer" }, trace);
+            Assert.Equal(new[] { "draw Effects\\Goochy/" + technique + " TriangleList x32 -> backbuffer" }, trace);
             Effect effect = ResourceManager.GetGoochyEffect(device, false);
             Assert.Equal(new Vector3(0, -1, 0), effect.Parameters["LightDirection"].GetValueVector3());
             Assert.Equal(new Vector3(0, 5, 0), effect.Parameters["LightPosition"].GetValueVector3());

@@ -25,8 +25,8 @@ namespace GraphiXNA.Graphics.Library
             this.NumberOfVertices = totalCellsInX * totalCellsInZ;
 
             // initializing the attributes of the vertexBuffer 
-            float deltaX = xSize / totalCellsInX;
-            float deltaZ = zSize / totalCellsInZ;
+            float deltaX = xSize / (2 * xSegments);
+            float deltaZ = zSize / (2 * zSegments);
             VertexPositionTexture[] Plane = new VertexPositionTexture[this.NumberOfVertices];
             int index = 0;
 
@@ -42,8 +42,8 @@ namespace GraphiXNA.Graphics.Library
                     Plane[index].Position.Z = 0;
                     Plane[index].Position.Y = zCenter + (2 * counterOfZ - zSegments) * deltaZ;
 
-                    Plane[index].TextureCoordinate.X = counterOfX / totalCellsInX;
-                    Plane[index].TextureCoordinate.Y = counterOfZ / totalCellsInZ;
+                    Plane[index].TextureCoordinate.X = counterOfX / xSegments;
+                    Plane[index].TextureCoordinate.Y = counterOfZ / zSegments;
 
                     index++;
                 }

@@ -23,8 +23,8 @@ namespace GraphiXNA.Graphics.Library
 
             NumberOfVertices = (torusPrecision + 1) * (torusPrecision + 1);
             NumberOfIndices = 2 * torusPrecision * torusPrecision * 3;
-            PrimitiveType = PrimitiveType.TriangleStrip;
-            PrimitiveCount = NumberOfIndices - 2;
+            PrimitiveType = PrimitiveType.TriangleList;
+            PrimitiveCount = NumberOfIndices / 3;
             VertexStride = VertexPositionNormalTexture.SizeInBytes;
 
             VertexPositionNormalTexture[] Vertices = new VertexPositionNormalTexture[NumberOfVertices];

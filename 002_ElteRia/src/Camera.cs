@@ -279,7 +279,7 @@ namespace ElteRia
         {
 
             Camera reflectionCamera = new Camera(this);
-            reflectionCamera.Fly(-mPosition.Y - WaterHeight*2);
+            reflectionCamera.Position = new Vector3(mPosition.X, -mPosition.Y + WaterHeight*2, mPosition.Z);
             reflectionCamera.LookAt(reflectionCamera.Position, new Vector3(reflectionCamera.Look.X, -reflectionCamera.Look.Y + 0.1f, reflectionCamera.Look.Z));
             reflectionCamera.BuildView(false);
 
@@ -293,9 +293,9 @@ namespace ElteRia
             
             camPosition.Y = -mPosition.Y + WaterHeight*2;
             
-            Vector3 camTarget = mLook;
+            Vector3 camTarget = mPosition + mLook;
            
-            camTarget.Y = -mLook.Y + WaterHeight * 2;
+            camTarget.Y = -camTarget.Y + WaterHeight * 2;
 
             Matrix camRotation = Matrix.CreateRotationX(-pitchAngle) * Matrix.CreateRotationY(yawAngle);
             Vector3 cameraOriginalTargetDirection = new Vector3(1, 0, 0);

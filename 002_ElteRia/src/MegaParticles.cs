@@ -194,12 +194,12 @@ namespace ElteRia
             graphicsDevice.SetRenderTarget(0, null);
             blurTexture = blurTarget.GetTexture();
 
-            graphicsDevice.SetRenderTarget(0, blurTarget);
+            graphicsDevice.SetRenderTarget(0, particlesTarget);
             gaussianBlur.Direction = GaussianBlur.GaussianDirection.Horizontal;
             gaussianBlur.BlurTheta = BlurTheta;
             gaussianBlur.Draw(blurTexture);
             graphicsDevice.SetRenderTarget(0, null);
-            blurTexture = blurTarget.GetTexture();
+            blurTexture = particlesTarget.GetTexture();
 
             //composite the model and particle textures
             graphicsDevice.SetRenderTarget(0, compositeTarget);
@@ -207,7 +207,7 @@ namespace ElteRia
 
             SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
             SpriteBatch.Draw(modelTexture, Vector2.Zero, Color.White);
-            SpriteBatch.Draw(particlesTexture, Vector2.Zero, new Color(255, 255, 255, 200));
+            SpriteBatch.Draw(blurTexture, Vector2.Zero, new Color(255, 255, 255, 200));
             SpriteBatch.End();
 
             graphicsDevice.SetRenderTarget(0, null);

@@ -27,7 +27,7 @@ namespace ElteRia
         Effect skySphereEffect;
         GraphicsDevice graphicsDevice;
         Texture2D sceneTexture, skyTexture, compositeTexture;
-        RenderTarget2D sceneRenderTarget, skyRenderTarget, compositeRenderTarget;
+        RenderTarget2D sceneRenderTarget, skyRenderTarget, compositeRenderTarget, postRenderTarget;
         LensFlare lensFlare;
         LineManager lineManager;
         MegaParticles megaParticles;
@@ -152,6 +152,7 @@ namespace ElteRia
             sceneRenderTarget = new RenderTarget2D(graphicsDevice, graphicsDevice.Viewport.Width, graphicsDevice.Viewport.Height, 1, SurfaceFormat.Color);
             skyRenderTarget = new RenderTarget2D(graphicsDevice, graphicsDevice.Viewport.Width, graphicsDevice.Viewport.Height, 1, SurfaceFormat.Color);
             compositeRenderTarget = new RenderTarget2D(graphicsDevice, graphicsDevice.Viewport.Width, graphicsDevice.Viewport.Height, 1, SurfaceFormat.Color);
+            postRenderTarget = new RenderTarget2D(graphicsDevice, graphicsDevice.Viewport.Width, graphicsDevice.Viewport.Height, 1, SurfaceFormat.Color);
             lineManager = new LineManager(game.GraphicsDevice, game.Content);
             lensFlare = new LensFlare(game);
             megaParticles = new MegaParticles(game.GraphicsDevice);
@@ -386,6 +387,7 @@ namespace ElteRia
                         if(beat >= element.StartBeat && beat < element.EndBeat)
                         {
                             previousSurface = graphicsDevice.GetRenderTarget(0);
+                            (sceneRenderTarget, postRenderTarget) = (postRenderTarget, sceneRenderTarget);
                             graphicsDevice.SetRenderTarget(0, sceneRenderTarget);
                             graphicsDevice.Clear(ClearOptions.Target, new Color(255, 255, 255, 0), 1f, 0);
                             if (element.Effect != null)

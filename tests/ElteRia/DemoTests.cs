@@ -18,6 +18,8 @@ namespace Tests.ElteRia
             Assert.Contains(output, l => l.StartsWith("draw Effects\\RadialBlur/"));
             Assert.Contains(output, l => l.StartsWith("draw Effects\\Pixelate/"));
             Assert.Contains(output, l => l.StartsWith("draw Effects\\HeatHaze/"));
+            // each post effect reads one render target and draws into another
+            Assert.All(output.Where(l => l.StartsWith("draw Effects\\")), l => Assert.NotEqual(l.Split(" -> ")[1].Split(" with ")[0], l.Split(" with ")[1]));
             Assert.Contains(output, l => l.StartsWith("draw Shaders\\Line\\line/"));
             Assert.Contains(output, l => l.EndsWith(" with Textures\\LensFlare\\glow"));
             Assert.Contains(output, l => l.StartsWith("ElteRia ") && l.EndsWith(" fps"));

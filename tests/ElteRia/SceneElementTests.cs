@@ -179,6 +179,10 @@ namespace Tests.ElteRia
                 process.Select(l => l.Split(' ', '/')[1]));
             Assert.Single(draw);
             Assert.Contains("-> backbuffer with RenderTarget2D#", draw[0]);
+            // the Gaussian pass draws into a target other than the one it reads, and the composite shows what it drew
+            string[] blurred = process[4].Split(" -> ")[1].Split(" with ");
+            Assert.NotEqual(blurred[0], blurred[1]);
+            Assert.EndsWith(" with " + blurred[0], process[6]);
         }
     }
 }

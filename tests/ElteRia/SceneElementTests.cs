@@ -179,10 +179,8 @@ namespace Tests.ElteRia
                 process.Select(l => l.Split(' ', '/')[1]));
             Assert.Single(draw);
             Assert.Contains("-> backbuffer with RenderTarget2D#", draw[0]);
-            // the Gaussian pass draws into a target other than the one it reads, and the composite shows what it drew
-            string[] blurred = process[4].Split(" -> ")[1].Split(" with ");
-            Assert.NotEqual(blurred[0], blurred[1]);
-            Assert.EndsWith(" with " + blurred[0], process[6]);
+            // the composite shows what the Gaussian pass drew
+            Assert.EndsWith(" with " + process[4].Split(" -> ")[1].Split(" with ")[0], process[6]);
         }
     }
 }

@@ -275,7 +275,7 @@ namespace ElteRia
             if (SetActiveCamera) mActiveCamera = this;
         }
 
-        public Camera RelectionCamera(float WaterHeight)
+        public Camera ReflectionCamera(float WaterHeight)
         {
 
             Camera reflectionCamera = new Camera(this);

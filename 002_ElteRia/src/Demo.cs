@@ -57,7 +57,7 @@ namespace ElteRia
             ParticleEmitter emitter = new ParticleEmitter(GraphicsDevice, new Vector3(0, -100, 0), particleEffect, particleTexture, Color.Red);
             emitter.ScaleLife = true;
             emitter.ScalePosition = true;
-            scene.PartilceEmitterList.Add(emitter);
+            scene.ParticleEmitterList.Add(emitter);
             scene.MegaParticles.ModelAssets.Add(@"Models\MegaParticles\model");
             scene.MegaParticles.ParticleAssets.Add(@"Models\MegaParticles\particles");
 

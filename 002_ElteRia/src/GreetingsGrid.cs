@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.Content;
 
 namespace ElteRia
 {
-    public class GreetigsCardComparer : IComparer<GreetingsCard>
+    public class GreetingsCardComparer : IComparer<GreetingsCard>
     {
 
         public Vector3 CameraLook = Vector3.Zero;
@@ -114,7 +114,7 @@ namespace ElteRia
         public List<GreetingsCard> greetingCards;
         GraphicsDevice graphicsDevice;
         ContentManager content;
-        GreetigsCardComparer comparer;
+        GreetingsCardComparer comparer;
 
 
         public GreetingsGrid(GraphicsDevice graphicsDevice, ContentManager content, Texture2D particleTexture)
@@ -137,7 +137,7 @@ namespace ElteRia
             Size = 2000;
             Increment = 500;
 
-            comparer = new GreetigsCardComparer();
+            comparer = new GreetingsCardComparer();
 
 
 

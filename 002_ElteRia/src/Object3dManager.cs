@@ -63,7 +63,7 @@ namespace ElteRia
             get { return layerList; }
             set { layerList = value; }
         }
-        public List<ParticleEmitter> PartilceEmitterList
+        public List<ParticleEmitter> ParticleEmitterList
         {
             get { return particleEmitterList; }
             set { particleEmitterList = value; }

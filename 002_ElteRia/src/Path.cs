@@ -226,7 +226,7 @@ namespace ElteRia
         }
 
         /// <summary>
-        /// This is used while calculating cublic spline path.  For more information go here:  http://en.wikipedia.org/wiki/Cubic_Hermite_spline
+        /// This is used while calculating cubic spline path.  For more information go here:  http://en.wikipedia.org/wiki/Cubic_Hermite_spline
         /// </summary>
         internal class Cubic
         {

@@ -87,9 +87,9 @@ namespace ElteRia
             if (startTime == -1)
                 startTime = gameTime.TotalGameTime.TotalSeconds;
 
-            double effecTime = gameTime.TotalGameTime.TotalSeconds - startTime;
+            double effectTime = gameTime.TotalGameTime.TotalSeconds - startTime;
 
-            if (effecTime <= fadeOutBegin)
+            if (effectTime <= fadeOutBegin)
             {
                 if (fadeInBeats == 0) fadeValue = range;
 

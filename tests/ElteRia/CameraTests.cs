@@ -133,7 +133,7 @@ namespace Tests.ElteRia
 
             AssertNear(new Vector3(1, -6, 2), Matrix.Invert(camera.ReflectionView(2)).Translation);
             AssertNear(Vector3.Forward, Vector3.Transform(new Vector3(1, -6, 2) + Vector3.Normalize(new Vector3(0, 0.5f, -1)), camera.ReflectionView(2)));
-            Camera reflection = camera.RelectionCamera(2);
+            Camera reflection = camera.ReflectionCamera(2);
             AssertNear(new Vector3(1, -6, 2), reflection.Position);
             Assert.True(reflection.Look.Y > 0);
             Assert.True(camera.Look.Y < 0);

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace GraphiXNA.Utils
 {
     /// <summary>
-    /// An Abtraction for a physical Render Target.
+    /// An Abstraction for a physical Render Target.
     /// </summary>
     public class DrawTarget
     {

@@ -36,7 +36,7 @@ namespace GraphiXNA.Graphics.Library
 
             float deltaRingAngle = (float)MathHelper.Pi / Rings;
             float deltaSegmentAngle = (float)(2.0 * MathHelper.Pi / Segments);
-            int verticexOffset = 0;
+            int vertexOffset = 0;
             int indexOffset = 0;
             short terrainWidth = 0;
 
@@ -49,12 +49,12 @@ namespace GraphiXNA.Graphics.Library
                     float x0 = r0 * (float)Math.Sin(j * deltaSegmentAngle);
                     float z0 = r0 * (float)Math.Cos(j * deltaSegmentAngle);
 
-                    vertices[verticexOffset].Position = new Vector3(x0 * Radius, y0 * Radius, z0 * Radius);
-                    vertices[verticexOffset].Normal = vertices[verticexOffset].Position;
+                    vertices[vertexOffset].Position = new Vector3(x0 * Radius, y0 * Radius, z0 * Radius);
+                    vertices[vertexOffset].Normal = vertices[vertexOffset].Position;
 
-                    vertices[verticexOffset].TextureCoordinate.X = (float)-j / Segments;
-                    vertices[verticexOffset].TextureCoordinate.Y = (float)i / Rings;
-                    verticexOffset++;
+                    vertices[vertexOffset].TextureCoordinate.X = (float)-j / Segments;
+                    vertices[vertexOffset].TextureCoordinate.Y = (float)i / Rings;
+                    vertexOffset++;
 
                     if (i != (Rings))
                     {

@@ -32,16 +32,16 @@ namespace GraphiXNA.Graphics.Library
             float distance = holeRadius + torusRadius;
 
             Matrix rotationMatrix = Matrix.Identity;
-            Vector3 inititalVector;
+            Vector3 initialVector;
 
             for (int i = 0; i < torusPrecision + 1; i++)
             {
                 rotationMatrix = Matrix.CreateRotationZ(MathHelper.ToRadians(i * 360f / torusPrecision));
-                inititalVector = Vector3.Transform(new Vector3(torusRadius, 0, 0), rotationMatrix);
-                Vertices[i].Position = inititalVector + new Vector3(distance, 0, 0);
+                initialVector = Vector3.Transform(new Vector3(torusRadius, 0, 0), rotationMatrix);
+                Vertices[i].Position = initialVector + new Vector3(distance, 0, 0);
                 Vertices[i].TextureCoordinate.X = 0;
                 Vertices[i].TextureCoordinate.Y = (float)i / torusPrecision;
-                Vertices[i].Normal = Vector3.Normalize(inititalVector);
+                Vertices[i].Normal = Vector3.Normalize(initialVector);
             }
 
             for (int j = 1; j < torusPrecision + 1; j++)
@@ -49,12 +49,12 @@ namespace GraphiXNA.Graphics.Library
                 for (int i = 0; i < torusPrecision + 1; i++)
                 {
                     rotationMatrix = Matrix.CreateRotationY(MathHelper.ToRadians(j * 360f / torusPrecision));
-                    inititalVector = Vector3.Transform(Vertices[i].Position, rotationMatrix);
-                    Vertices[j * (torusPrecision + 1) + i].Position = inititalVector;
+                    initialVector = Vector3.Transform(Vertices[i].Position, rotationMatrix);
+                    Vertices[j * (torusPrecision + 1) + i].Position = initialVector;
                     Vertices[j * (torusPrecision + 1) + i].TextureCoordinate.X = 2 * ((float)j) / torusPrecision;
                     Vertices[j * (torusPrecision + 1) + i].TextureCoordinate.Y = Vertices[i].TextureCoordinate.Y;
-                    inititalVector = Vector3.Transform(Vertices[i].Normal, rotationMatrix);
-                    Vertices[j * (torusPrecision + 1) + i].Normal = inititalVector;
+                    initialVector = Vector3.Transform(Vertices[i].Normal, rotationMatrix);
+                    Vertices[j * (torusPrecision + 1) + i].Normal = initialVector;
                 }
             }
 

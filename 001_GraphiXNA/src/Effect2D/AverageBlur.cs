@@ -21,10 +21,10 @@ namespace GraphiXNA.Effect2D
 
         protected override Effect LoadEffect()
         {
-            Effect catched = this.ContentManager.AverageBlur;
-            this.parameter_ScreenSize = catched.Parameters["ScreenSize"];
+            Effect effect = this.ContentManager.AverageBlur;
+            this.parameter_ScreenSize = effect.Parameters["ScreenSize"];
 
-            return catched;
+            return effect;
         }
     }
 }

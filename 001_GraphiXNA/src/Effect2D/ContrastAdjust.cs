@@ -26,12 +26,12 @@ namespace GraphiXNA.Effect2D
 
         protected override Effect LoadEffect()
         {
-            Effect catched = this.ContentManager.ContrastAdjust;
+            Effect effect = this.ContentManager.ContrastAdjust;
 
-            this.parameter_Brightness = catched.Parameters["Brightness"];
-            this.parameter_Contrast = catched.Parameters["Contrast"];
+            this.parameter_Brightness = effect.Parameters["Brightness"];
+            this.parameter_Contrast = effect.Parameters["Contrast"];
 
-            return catched;
+            return effect;
         }
     }
 }

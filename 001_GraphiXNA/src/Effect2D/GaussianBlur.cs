@@ -35,26 +35,26 @@ namespace GraphiXNA.Effect2D
 
             if (Direction == GaussianDirection.Horizontal)
             {
-                catched.CurrentTechnique = catched.Techniques[0];
+                effect.CurrentTechnique = effect.Techniques[0];
             }
             else
             {
-                catched.CurrentTechnique = catched.Techniques[1];
+                effect.CurrentTechnique = effect.Techniques[1];
             }
 
             parameter_Weights.SetValue(Weights);
             parameter_ScreenSize.SetValue(ScreenSize);
         }
 
-        Effect catched = null;
+        Effect effect = null;
         protected override Effect LoadEffect()
         {
-            Effect catched = this.ContentManager.GaussianBlur;
-            this.catched = catched;
-            this.parameter_ScreenSize = catched.Parameters["ScreenSize"];
-            this.parameter_Weights = catched.Parameters["Weights"];
+            Effect effect = this.ContentManager.GaussianBlur;
+            this.effect = effect;
+            this.parameter_ScreenSize = effect.Parameters["ScreenSize"];
+            this.parameter_Weights = effect.Parameters["Weights"];
 
-            return catched;
+            return effect;
         }
     }
 }

@@ -29,13 +29,13 @@ namespace GraphiXNA.Effect2D
 
         protected override Effect LoadEffect()
         {
-            Effect catched = this.ContentManager.Perturb;
+            Effect effect = this.ContentManager.Perturb;
 
             this.NoiseTexture = ResourceManager.GetNoise0Texture(GraphicsDevice);
-            this.parameter_Noise = catched.Parameters["Noise"];
-            this.parameter_NoiseScale = catched.Parameters["NoiseScale"];
+            this.parameter_Noise = effect.Parameters["Noise"];
+            this.parameter_NoiseScale = effect.Parameters["NoiseScale"];
 
-            return catched;
+            return effect;
         }
     }
 }

@@ -32,13 +32,13 @@ namespace GraphiXNA.Effect2D
 
         protected override Effect LoadEffect()
         {
-            Effect catched = this.ContentManager.Pinch;
+            Effect effect = this.ContentManager.Pinch;
 
-            this.parameter_Center = catched.Parameters["Center"];
-            this.parameter_Radius = catched.Parameters["Radius"];
-            this.parameter_Amount = catched.Parameters["Amount"];
+            this.parameter_Center = effect.Parameters["Center"];
+            this.parameter_Radius = effect.Parameters["Radius"];
+            this.parameter_Amount = effect.Parameters["Amount"];
 
-            return catched;
+            return effect;
         }
     }
 }

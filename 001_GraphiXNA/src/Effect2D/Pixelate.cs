@@ -27,13 +27,13 @@ namespace GraphiXNA.Effect2D
 
         protected override Effect LoadEffect()
         {
-            Effect catched = this.ContentManager.Pixelate;
+            Effect effect = this.ContentManager.Pixelate;
 
-            this.parameter_NumberOfPixels = catched.Parameters["NumberOfPixels"];
-            this.parameter_EdgeWidth = catched.Parameters["EdgeWidth"];
-            this.parameter_EdgeColor = catched.Parameters["EdgeColor"];
+            this.parameter_NumberOfPixels = effect.Parameters["NumberOfPixels"];
+            this.parameter_EdgeWidth = effect.Parameters["EdgeWidth"];
+            this.parameter_EdgeColor = effect.Parameters["EdgeColor"];
 
-            return catched;
+            return effect;
         }
     }
 }

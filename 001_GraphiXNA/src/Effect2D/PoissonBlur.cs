@@ -26,12 +26,12 @@ namespace GraphiXNA.Effect2D
 
         protected override Effect LoadEffect()
         {
-            Effect catched = this.ContentManager.GrowablePoissonDisc;
+            Effect effect = this.ContentManager.GrowablePoissonDisc;
 
-            parameter_ScreenSize = catched.Parameters["ScreenSize"];
-            parameter_DiscRadius = catched.Parameters["DiscRadius"];
+            parameter_ScreenSize = effect.Parameters["ScreenSize"];
+            parameter_DiscRadius = effect.Parameters["DiscRadius"];
 
-            return catched;
+            return effect;
         }
     }
 }

@@ -27,13 +27,13 @@ namespace GraphiXNA.Effect2D
 
         protected override Effect LoadEffect()
         {
-            Effect catched = this.ContentManager.RadialBlur;
+            Effect effect = this.ContentManager.RadialBlur;
 
-            this.parameter_Amount = catched.Parameters["Amount"];
-            this.parameter_BlurStart = catched.Parameters["BlurStart"];
-            this.parameter_Center = catched.Parameters["Center"];
+            this.parameter_Amount = effect.Parameters["Amount"];
+            this.parameter_BlurStart = effect.Parameters["BlurStart"];
+            this.parameter_Center = effect.Parameters["Center"];
 
-            return catched;
+            return effect;
         }
     }
 }

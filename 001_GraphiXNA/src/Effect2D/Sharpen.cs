@@ -32,12 +32,12 @@ namespace GraphiXNA.Effect2D
 
         protected override Effect LoadEffect()
         {
-            Effect catched = this.ContentManager.Sharpen;
+            Effect effect = this.ContentManager.Sharpen;
 
-            this.parameter_Amount = catched.Parameters["Amount"];
-            this.parameter_Width = catched.Parameters["Width"];
+            this.parameter_Amount = effect.Parameters["Amount"];
+            this.parameter_Width = effect.Parameters["Width"];
 
-            return catched;
+            return effect;
         }
     }
 }

@@ -65,17 +65,17 @@ namespace GraphiXNA.Effect2D
 
         protected override Microsoft.Xna.Framework.Graphics.Effect LoadEffect()
         {
-            Microsoft.Xna.Framework.Graphics.Effect catched = this.ContentManager.ToneMapping;
+            Microsoft.Xna.Framework.Graphics.Effect effect = this.ContentManager.ToneMapping;
 
-            this.parameter_Exposure = catched.Parameters["Exposure"];
-            this.parameter_Defog = catched.Parameters["Defog"];
-            this.parameter_Gamma = catched.Parameters["Gamma"];
-            this.parameter_FogColor = catched.Parameters["FogColor"];
-            this.parameter_VignetteRadius = catched.Parameters["VignetteRadius"];
-            this.parameter_VignetteCenter = catched.Parameters["VignetteCenter"];
-            this.parameter_BlueShift = catched.Parameters["BlueShift"];
+            this.parameter_Exposure = effect.Parameters["Exposure"];
+            this.parameter_Defog = effect.Parameters["Defog"];
+            this.parameter_Gamma = effect.Parameters["Gamma"];
+            this.parameter_FogColor = effect.Parameters["FogColor"];
+            this.parameter_VignetteRadius = effect.Parameters["VignetteRadius"];
+            this.parameter_VignetteCenter = effect.Parameters["VignetteCenter"];
+            this.parameter_BlueShift = effect.Parameters["BlueShift"];
 
-            return catched;
+            return effect;
         }
     }
 }

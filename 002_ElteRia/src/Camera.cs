@@ -298,12 +298,12 @@ namespace ElteRia
             camTarget.Y = -camTarget.Y + WaterHeight * 2;
 
             Matrix camRotation = Matrix.CreateRotationX(-pitchAngle) * Matrix.CreateRotationY(yawAngle);
-            Vector3 cameraOriginalTargetDirection = new Vector3(1, 0, 0);
-            Vector3 cameraRotatedTarget = Vector3.Transform(cameraOriginalTargetDirection, camRotation);
+            Vector3 cameraOriginalRightDirection = new Vector3(1, 0, 0);
+            Vector3 cameraRight = Vector3.Transform(cameraOriginalRightDirection, camRotation);
 
-            Vector3 cameraOriginalUpDirection = Vector3.Cross(cameraRotatedTarget, (camTarget - camPosition));
+            Vector3 reflectionUpDirection = Vector3.Cross(cameraRight, (camTarget - camPosition));
 
-            return Matrix.CreateLookAt(camPosition, camTarget, cameraOriginalUpDirection);
+            return Matrix.CreateLookAt(camPosition, camTarget, reflectionUpDirection);
         }
     }
 }

@@ -113,11 +113,11 @@ namespace ElteRia
             double beat = (double)(beatf - startBeat);
 
 
-            double bm = 0;
+            double elapsedMilliseconds = 0;
             //if we have started check the time diff
             if (startTime != -1)
             {
-                bm = (double)gameTime.TotalGameTime.TotalMilliseconds - (double)startTime;
+                elapsedMilliseconds = (double)gameTime.TotalGameTime.TotalMilliseconds - (double)startTime;
 
                
 
@@ -131,7 +131,7 @@ namespace ElteRia
 
                 activeCameraShake = this;
                 shaking = true;
-                amplitude -= amplitudeDecrement * (float)bm * (float)gameTime.ElapsedGameTime.TotalSeconds;
+                amplitude -= amplitudeDecrement * (float)elapsedMilliseconds * (float)gameTime.ElapsedGameTime.TotalSeconds;
                 amplitude = Math.Max(0, amplitude);
             }
 
@@ -141,7 +141,7 @@ namespace ElteRia
             }
 
             //check to see if we are done
-            if (startTime != -1 && bm > durationMilliseconds && shake < 0.01f)
+            if (startTime != -1 && elapsedMilliseconds > durationMilliseconds && shake < 0.01f)
             {
                 shake = 0;
                 shaking = false;

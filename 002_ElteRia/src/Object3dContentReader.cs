@@ -112,8 +112,8 @@ namespace ElteRia
             {
                 startTime = gameTime.TotalGameTime.TotalSeconds;
             }
-            double tt = gameTime.TotalGameTime.TotalSeconds - startTime;
-            world = Matrix.CreateScale(Scale) * Matrix.CreateRotationX(MathHelper.ToRadians(rotation.X * (float)tt)) * Matrix.CreateRotationY(MathHelper.ToRadians(rotation.Y * (float)tt)) * Matrix.CreateRotationZ(MathHelper.ToRadians(rotation.Z * (float)tt)) * Matrix.CreateTranslation(translation) * Matrix.CreateTranslation(velocity * (float)tt);
+            double elapsedSeconds = gameTime.TotalGameTime.TotalSeconds - startTime;
+            world = Matrix.CreateScale(Scale) * Matrix.CreateRotationX(MathHelper.ToRadians(rotation.X * (float)elapsedSeconds)) * Matrix.CreateRotationY(MathHelper.ToRadians(rotation.Y * (float)elapsedSeconds)) * Matrix.CreateRotationZ(MathHelper.ToRadians(rotation.Z * (float)elapsedSeconds)) * Matrix.CreateTranslation(translation) * Matrix.CreateTranslation(velocity * (float)elapsedSeconds);
         }
         public void Draw(ref Camera camera, ref GameTime gameTime)
         {

@@ -214,9 +214,9 @@ namespace ElteRia
             {
                 startTime = gameTime.TotalGameTime.TotalSeconds;
             }
-            double tt = gameTime.TotalGameTime.TotalSeconds - startTime;
+            double elapsedSeconds = gameTime.TotalGameTime.TotalSeconds - startTime;
             
-            if(tt < timingList[timingIndex].FadeOutBegin)
+            if(elapsedSeconds < timingList[timingIndex].FadeOutBegin)
             {
                 alpha = Math.Min(255, alpha  + (timingList[timingIndex].FadeInIncrement * (float)gameTime.ElapsedGameTime.TotalSeconds));
             }

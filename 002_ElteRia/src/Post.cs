@@ -70,15 +70,15 @@ namespace ElteRia
         public void Load(float MillisecondPerBeat, float Range)
         {
             range = Range;
-            float quarterSecond = (float)MillisecondPerBeat / (float)1000;
+            float secondsPerBeat = (float)MillisecondPerBeat / (float)1000;
 
-            float fadeInTime = fadeInBeats * quarterSecond;
+            float fadeInTime = fadeInBeats * secondsPerBeat;
             fadeInIncrement = (float)Range / fadeInTime;
 
-            float fadeOutTime = fadeOutBeats * quarterSecond;
+            float fadeOutTime = fadeOutBeats * secondsPerBeat;
             fadeOutDecrement = (float)Range / fadeOutTime;
 
-            float duration = (endBeat - startBeat) * quarterSecond;
+            float duration = (endBeat - startBeat) * secondsPerBeat;
             fadeOutBegin = duration - fadeOutTime;
         }
 

@@ -7,13 +7,13 @@ namespace ElteRia
     {
         protected override Post Read(ContentReader input, Post existingInstance)
         {
-            Post third = new Post();
-            third.StartBeat = input.ReadSingle(); //4
-            third.EndBeat = input.ReadSingle(); //4
-            third.FadeInBeats = input.ReadSingle(); //4
-            third.FadeOutBeats = input.ReadSingle(); //4
+            Post post = new Post();
+            post.StartBeat = input.ReadSingle(); //4
+            post.EndBeat = input.ReadSingle(); //4
+            post.FadeInBeats = input.ReadSingle(); //4
+            post.FadeOutBeats = input.ReadSingle(); //4
             
-            return third;
+            return post;
         }
     }
 
@@ -21,23 +21,23 @@ namespace ElteRia
     {
         protected override PostRadial Read(ContentReader input, PostRadial existingInstance)
         {
-            PostRadial second = new PostRadial();
-            IGraphicsDeviceService graphicsDeviceManager = (IGraphicsDeviceService)input.ContentManager.ServiceProvider.GetService(typeof(IGraphicsDeviceService));
-            second.GraphicsDevice = graphicsDeviceManager.GraphicsDevice;
+            PostRadial post = new PostRadial();
+            IGraphicsDeviceService graphicsDeviceService = (IGraphicsDeviceService)input.ContentManager.ServiceProvider.GetService(typeof(IGraphicsDeviceService));
+            post.GraphicsDevice = graphicsDeviceService.GraphicsDevice;
             SoundManager soundManager = (SoundManager)input.ContentManager.ServiceProvider.GetService(typeof(SoundManager));
             
-            second.StartBeat = input.ReadSingle(); //4
-            second.EndBeat = input.ReadSingle(); //4
-            second.FadeInBeats = input.ReadSingle(); //4
-            second.FadeOutBeats = input.ReadSingle(); //4
-            second.Amount = input.ReadSingle(); //4
-            second.BlurStart = input.ReadSingle(); //4
-            second.Center = input.ReadVector2(); //8
+            post.StartBeat = input.ReadSingle(); //4
+            post.EndBeat = input.ReadSingle(); //4
+            post.FadeInBeats = input.ReadSingle(); //4
+            post.FadeOutBeats = input.ReadSingle(); //4
+            post.Amount = input.ReadSingle(); //4
+            post.BlurStart = input.ReadSingle(); //4
+            post.Center = input.ReadVector2(); //8
 
-            second.Load(soundManager.MillisecondPerBeat, second.Amount);
-            second.CreateEffect();
+            post.Load(soundManager.MillisecondPerBeat, post.Amount);
+            post.CreateEffect();
 
-            return second;
+            return post;
         }
     }
 
@@ -45,23 +45,23 @@ namespace ElteRia
     {
         protected override PostPixelate Read(ContentReader input, PostPixelate existingInstance)
         {
-            PostPixelate second = new PostPixelate();
-            IGraphicsDeviceService graphicsDeviceManager = (IGraphicsDeviceService)input.ContentManager.ServiceProvider.GetService(typeof(IGraphicsDeviceService));
-            second.GraphicsDevice = graphicsDeviceManager.GraphicsDevice;
+            PostPixelate post = new PostPixelate();
+            IGraphicsDeviceService graphicsDeviceService = (IGraphicsDeviceService)input.ContentManager.ServiceProvider.GetService(typeof(IGraphicsDeviceService));
+            post.GraphicsDevice = graphicsDeviceService.GraphicsDevice;
             SoundManager soundManager = (SoundManager)input.ContentManager.ServiceProvider.GetService(typeof(SoundManager));
             
-            second.StartBeat = input.ReadSingle(); //4
-            second.EndBeat = input.ReadSingle(); //4
-            second.FadeInBeats = input.ReadSingle(); //4
-            second.FadeOutBeats = input.ReadSingle(); //4
-            second.EdgeColor = input.ReadVector3(); //12
-            second.EdgeWidth = input.ReadSingle(); //4
-            second.NumberOfPixels = input.ReadSingle(); //4
+            post.StartBeat = input.ReadSingle(); //4
+            post.EndBeat = input.ReadSingle(); //4
+            post.FadeInBeats = input.ReadSingle(); //4
+            post.FadeOutBeats = input.ReadSingle(); //4
+            post.EdgeColor = input.ReadVector3(); //12
+            post.EdgeWidth = input.ReadSingle(); //4
+            post.NumberOfPixels = input.ReadSingle(); //4
 
-            second.Load(soundManager.MillisecondPerBeat, second.NumberOfPixels);
-            second.CreateEffect();
+            post.Load(soundManager.MillisecondPerBeat, post.NumberOfPixels);
+            post.CreateEffect();
 
-            return second;
+            return post;
         }
     }
 
@@ -69,22 +69,22 @@ namespace ElteRia
     {
         protected override PostHeatHaze Read(ContentReader input, PostHeatHaze existingInstance)
         {
-            PostHeatHaze second = new PostHeatHaze();
-            IGraphicsDeviceService graphicsDeviceManager = (IGraphicsDeviceService)input.ContentManager.ServiceProvider.GetService(typeof(IGraphicsDeviceService));
-            second.GraphicsDevice = graphicsDeviceManager.GraphicsDevice;
+            PostHeatHaze post = new PostHeatHaze();
+            IGraphicsDeviceService graphicsDeviceService = (IGraphicsDeviceService)input.ContentManager.ServiceProvider.GetService(typeof(IGraphicsDeviceService));
+            post.GraphicsDevice = graphicsDeviceService.GraphicsDevice;
             SoundManager soundManager = (SoundManager)input.ContentManager.ServiceProvider.GetService(typeof(SoundManager));
             
-            second.StartBeat = input.ReadSingle(); //4
-            second.EndBeat = input.ReadSingle(); //4
-            second.FadeInBeats = input.ReadSingle(); //4
-            second.FadeOutBeats = input.ReadSingle(); //4
-            second.BiasY = input.ReadSingle(); //4
-            second.TextureAsset = input.ReadString();
+            post.StartBeat = input.ReadSingle(); //4
+            post.EndBeat = input.ReadSingle(); //4
+            post.FadeInBeats = input.ReadSingle(); //4
+            post.FadeOutBeats = input.ReadSingle(); //4
+            post.BiasY = input.ReadSingle(); //4
+            post.TextureAsset = input.ReadString();
 
-            second.Load(soundManager.MillisecondPerBeat, second.BiasY);
-            second.CreateEffect(input.ContentManager);
+            post.Load(soundManager.MillisecondPerBeat, post.BiasY);
+            post.CreateEffect(input.ContentManager);
 
-            return second;
+            return post;
         }
     }
 }

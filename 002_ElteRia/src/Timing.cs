@@ -65,12 +65,12 @@ namespace ElteRia
             fadeInBeats = FadeInBeats;
             fadeOutBeats = FadeOutBeats;
 
-            float quarterSecond = (float)MillisecondPerBeat / (float)1000;
-            float fadeInTime = fadeInBeats * quarterSecond;
+            float secondsPerBeat = (float)MillisecondPerBeat / (float)1000;
+            float fadeInTime = fadeInBeats * secondsPerBeat;
             fadeInIncrement = (float)255 / fadeInTime;
-            float fadeOutTime = fadeOutBeats * quarterSecond;
+            float fadeOutTime = fadeOutBeats * secondsPerBeat;
             fadeOutDecrement = (float)255 / fadeOutTime;
-            float duration = (endBeat - SceneStartBeat) * quarterSecond;
+            float duration = (endBeat - SceneStartBeat) * secondsPerBeat;
             fadeOutBegin = duration - fadeOutTime;
         }
     }

@@ -38,7 +38,7 @@ namespace GraphiXNA.Graphics.Library
             float deltaSegmentAngle = (float)(2.0 * MathHelper.Pi / Segments);
             int vertexOffset = 0;
             int indexOffset = 0;
-            short terrainWidth = 0;
+            short vertexIndex = 0;
 
             for (int i = 0; i < Rings + 1; i++)
             {
@@ -58,9 +58,9 @@ namespace GraphiXNA.Graphics.Library
 
                     if (i != (Rings))
                     {
-                        indices[indexOffset] = terrainWidth;
-                        indices[indexOffset + 1] = (short)(terrainWidth + (short)(Segments + 1));
-                        terrainWidth++;
+                        indices[indexOffset] = vertexIndex;
+                        indices[indexOffset + 1] = (short)(vertexIndex + (short)(Segments + 1));
+                        vertexIndex++;
                         indexOffset += 2;
                     }
                 }

@@ -99,7 +99,7 @@ namespace ElteRia
             SoundManager soundManager = (SoundManager)Content.ServiceProvider.GetService(typeof(SoundManager));
             
             durationMilliseconds = soundManager.MillisecondPerBeat * duration;
-            amplitudeDecrement = amplitude / (float)durationMilliseconds;
+            amplitudeDecrement = amplitude / durationMilliseconds;
         }
 
         public void Update(GameTime gameTime, float beatf)
@@ -110,14 +110,14 @@ namespace ElteRia
                 return;
                 
    
-            double beat = (double)(beatf - startBeat);
+            double beat = beatf - startBeat;
 
 
             double elapsedMilliseconds = 0;
             //if we have started check the time diff
             if (startTime != -1)
             {
-                elapsedMilliseconds = (double)gameTime.TotalGameTime.TotalMilliseconds - (double)startTime;
+                elapsedMilliseconds = gameTime.TotalGameTime.TotalMilliseconds - startTime;
 
                
 
@@ -127,7 +127,7 @@ namespace ElteRia
             if (beatf >= startBeat)
             {
                 if (startTime == -1)
-                    startTime = (double)gameTime.TotalGameTime.TotalMilliseconds;
+                    startTime = gameTime.TotalGameTime.TotalMilliseconds;
 
                 activeCameraShake = this;
                 shaking = true;
@@ -158,8 +158,6 @@ namespace ElteRia
         protected override CameraShake Read(ContentReader input, CameraShake existingInstance)
         {
             CameraShake cameraShake = new CameraShake();
-
-            SoundManager soundManager = (SoundManager)input.ContentManager.ServiceProvider.GetService(typeof(SoundManager));
 
             cameraShake.StartBeat = input.ReadSingle();
             cameraShake.Duration = input.ReadSingle();

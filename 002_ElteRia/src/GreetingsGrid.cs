@@ -159,7 +159,7 @@ namespace ElteRia
             {
                 for (int z = -2000; z <= 2000; z += 500)
                 {
-                    lineManager.AddLines(new Vector3((float)x, (float)-2000, (float)z), new Vector3((float)x, (float)2000, (float)z), Color.White);
+                    lineManager.AddLines(new Vector3(x, -2000, z), new Vector3(x, 2000, z), Color.White);
                 }
             }
 
@@ -167,7 +167,7 @@ namespace ElteRia
             {
                 for (int z = -2000; z <= 2000; z += 500)
                 {
-                    lineManager.AddLines(new Vector3((float)-2000, (float)y, (float)z), new Vector3((float)2000, (float)y, (float)z), Color.White);
+                    lineManager.AddLines(new Vector3(-2000, y, z), new Vector3(2000, y, z), Color.White);
                 }
             }
 
@@ -175,7 +175,7 @@ namespace ElteRia
             {
                 for (int y = -2000; y <= 2000; y += 500)
                 {
-                    lineManager.AddLines(new Vector3((float)x, (float)y,(float)-2000), new Vector3((float)x, (float)y, (float)2000), Color.White);
+                    lineManager.AddLines(new Vector3(x, y,-2000), new Vector3(x, y, 2000), Color.White);
                 }
             }
 

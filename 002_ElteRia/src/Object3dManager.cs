@@ -260,7 +260,7 @@ namespace ElteRia
                 cs.Update(gameTime, beatf);
                 if (cs.Shaking)
                 {
-                    camera.Pitch((float)cs.Shake);
+                    camera.Pitch(cs.Shake);
                 }
             }
             camera.BuildView(true);
@@ -307,7 +307,7 @@ namespace ElteRia
             }
             foreach (float i in RibbonFlashList)
             {
-                if (beat == (float)i)
+                if (beat == i)
                 {
                     foreach (Ribbon ribbon in RibbonList)
                     {
@@ -344,7 +344,7 @@ namespace ElteRia
                     graphicsDevice.RenderState.DepthBufferWriteEnable = d;
                 }
                 graphicsDevice.SetRenderTarget(0, previousSurface as RenderTarget2D);
-                skyTexture = (Texture2D)skyRenderTarget.GetTexture();
+                skyTexture = skyRenderTarget.GetTexture();
                 previousSurface = graphicsDevice.GetRenderTarget(0);
                 graphicsDevice.SetRenderTarget(0, sceneRenderTarget);
                 graphicsDevice.Clear(ClearOptions.Target, Color.TransparentBlack, 1f, 0);
@@ -379,9 +379,8 @@ namespace ElteRia
                 }
                 lensFlare.CalculateOcclusion();
                 graphicsDevice.SetRenderTarget(0, previousSurface as RenderTarget2D);
-                sceneTexture = (Texture2D)sceneRenderTarget.GetTexture();
+                sceneTexture = sceneRenderTarget.GetTexture();
                 {
-                    int index = 0;
                     foreach (Post element in postList)
                     {
                         if(beat >= element.StartBeat && beat < element.EndBeat)
@@ -395,9 +394,8 @@ namespace ElteRia
                                 element.Effect.Draw(sceneTexture);
                             }
                             graphicsDevice.SetRenderTarget(0, previousSurface as RenderTarget2D);
-                            sceneTexture = (Texture2D)sceneRenderTarget.GetTexture();
+                            sceneTexture = sceneRenderTarget.GetTexture();
                         }
-                        index++;
                     }
                     if (megaParticles.ParticleAssets.Count > 0)
                     {
@@ -432,7 +430,7 @@ namespace ElteRia
                         }
                     }
                     graphicsDevice.SetRenderTarget(0, previousSurface as RenderTarget2D);
-                    compositeTexture = (Texture2D)compositeRenderTarget.GetTexture();
+                    compositeTexture = compositeRenderTarget.GetTexture();
                 }
             }
         }

@@ -64,15 +64,15 @@ namespace ElteRia
                     for (int n = 0; n < PathSteps; n++)
                     {
                         Vector3 dirPos = KeyFrames[i + 1].Position - KeyFrames[i].Position;
-                        dirPos = Vector3.Multiply(dirPos, (float)n / (float)(PathSteps - 1));
+                        dirPos = Vector3.Multiply(dirPos, (float)n / (PathSteps - 1));
                         Vector3 pos = KeyFrames[i].Position + dirPos;
 
                         Vector3 dirLook = KeyFrames[i + 1].Look - KeyFrames[i].Look;
-                        dirLook = Vector3.Multiply(dirLook, (float)n / (float)(PathSteps - 1));
+                        dirLook = Vector3.Multiply(dirLook, (float)n / (PathSteps - 1));
                         Vector3 look = KeyFrames[i].Look + dirLook;
 
                         Vector3 dirUp = KeyFrames[i + 1].Up - KeyFrames[i].Up;
-                        dirUp = Vector3.Multiply(dirUp, (float)n / (float)(PathSteps - 1));
+                        dirUp = Vector3.Multiply(dirUp, (float)n / (PathSteps - 1));
                         Vector3 up = KeyFrames[i].Up + dirUp;
 
                         Vector3 right = Vector3.Cross(up, look);
@@ -109,7 +109,7 @@ namespace ElteRia
                 for (int i = 0; i < KeyFrames.Count - 1; i++)
                     for (int n = 0; n < PathSteps; n++)
                     {
-                        float s = (float)n / (float)(PathSteps - 1);
+                        float s = (float)n / (PathSteps - 1);
                         Vector3 pos = posCubics[i].GetPointOnSpline(s);
                         Vector3 up = upCubics[i].GetPointOnSpline(s);
                         Vector3 look = lookCubics[i].GetPointOnSpline(s);
@@ -139,7 +139,7 @@ namespace ElteRia
                 if (state == PathState.Play)
                 {
                     pathIndex += gameTime.ElapsedGameTime.TotalMilliseconds;
-                    pathIndex = Math.Min(pathIndex, (double)pathList[pathListIndex].Count - 1);
+                    pathIndex = Math.Min(pathIndex, pathList[pathListIndex].Count - 1);
                     
                 }
                 else if (state == PathState.Rewind)
@@ -160,15 +160,13 @@ namespace ElteRia
             foreach (XMLKeyFrameSequence ks in XMLKeyFrameSequences)
             {
                 float numBeats = ks.EndBeat - ks.StartBeat;
-                float beatsPer = numBeats / (float)(ks.XMLKeyFrameList.Count - 1);
+                float beatsPer = numBeats / (ks.XMLKeyFrameList.Count - 1);
 
                 //convert BeatsPerMinute into MillisecondsPerBeat and multiply with BeatsPerKeyFrame
                 float milliseconds = 60.0f / BeatsPerMinute * 1000.0f;
                 float length = beatsPer * milliseconds;
                 //build path
-                List<XMLKeyFrame> temp = BuildPath(ks.XMLKeyFrameList, (int)length, InterpolationType.Cubic);
-
-                pathList.Add(temp);
+                pathList.Add(BuildPath(ks.XMLKeyFrameList, (int)length, InterpolationType.Cubic));
             }
         }
 

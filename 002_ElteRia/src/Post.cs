@@ -70,13 +70,13 @@ namespace ElteRia
         public void Load(float MillisecondPerBeat, float Range)
         {
             range = Range;
-            float secondsPerBeat = (float)MillisecondPerBeat / (float)1000;
+            float secondsPerBeat = MillisecondPerBeat / 1000;
 
             float fadeInTime = fadeInBeats * secondsPerBeat;
-            fadeInIncrement = (float)Range / fadeInTime;
+            fadeInIncrement = Range / fadeInTime;
 
             float fadeOutTime = fadeOutBeats * secondsPerBeat;
-            fadeOutDecrement = (float)Range / fadeOutTime;
+            fadeOutDecrement = Range / fadeOutTime;
 
             float duration = (endBeat - startBeat) * secondsPerBeat;
             fadeOutBegin = duration - fadeOutTime;
@@ -94,17 +94,17 @@ namespace ElteRia
                 if (fadeInBeats == 0) fadeValue = range;
 
                 if (fadeInIncrement >= 0)
-                    fadeValue = (float)Math.Min(range, fadeValue + (fadeInIncrement * (float)gameTime.ElapsedGameTime.TotalSeconds));
+                    fadeValue = Math.Min(range, fadeValue + (fadeInIncrement * (float)gameTime.ElapsedGameTime.TotalSeconds));
                 else
-                    fadeValue = (float)Math.Max(range, fadeValue + (fadeInIncrement * (float)gameTime.ElapsedGameTime.TotalSeconds));
+                    fadeValue = Math.Max(range, fadeValue + (fadeInIncrement * (float)gameTime.ElapsedGameTime.TotalSeconds));
                     
             }
             else
             {
                 if (fadeInIncrement >= 0)
-                    fadeValue = (float)Math.Max(0, fadeValue - (fadeOutDecrement * (float)gameTime.ElapsedGameTime.TotalSeconds));
+                    fadeValue = Math.Max(0, fadeValue - (fadeOutDecrement * (float)gameTime.ElapsedGameTime.TotalSeconds));
                 else
-                    fadeValue = (float)Math.Min(0, fadeValue - (fadeOutDecrement * (float)gameTime.ElapsedGameTime.TotalSeconds));
+                    fadeValue = Math.Min(0, fadeValue - (fadeOutDecrement * (float)gameTime.ElapsedGameTime.TotalSeconds));
 
             }
         }

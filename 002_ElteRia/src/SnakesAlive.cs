@@ -52,7 +52,7 @@ namespace ElteRia
                 Color color = new Color(new Vector4(position / range, 1));
                 float size = 0.01f;
                 Vector3 velocity = Vector3.Zero;
-                position = position / (float)100.0;
+                position = position / 100.0f;
                 particleSystem.AddParticle(color, 15, position, velocity, size);
             }
 

@@ -65,11 +65,11 @@ namespace ElteRia
             fadeInBeats = FadeInBeats;
             fadeOutBeats = FadeOutBeats;
 
-            float secondsPerBeat = (float)MillisecondPerBeat / (float)1000;
+            float secondsPerBeat = MillisecondPerBeat / 1000;
             float fadeInTime = fadeInBeats * secondsPerBeat;
-            fadeInIncrement = (float)255 / fadeInTime;
+            fadeInIncrement = 255 / fadeInTime;
             float fadeOutTime = fadeOutBeats * secondsPerBeat;
-            fadeOutDecrement = (float)255 / fadeOutTime;
+            fadeOutDecrement = 255 / fadeOutTime;
             float duration = (endBeat - SceneStartBeat) * secondsPerBeat;
             fadeOutBegin = duration - fadeOutTime;
         }

@@ -18,11 +18,10 @@ namespace GraphiXNA.Vertex
         {
             get
             {
-                VertexElement[] elements = new VertexElement[]
+                return new VertexElement[]
 				{
                     new VertexElement(0,0,VertexElementFormat.Vector3,VertexElementMethod.Default,VertexElementUsage.Position,0),
 				};
-                return elements;
             }
         }
     }

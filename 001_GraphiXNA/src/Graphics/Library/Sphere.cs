@@ -34,7 +34,7 @@ namespace GraphiXNA.Graphics.Library
             VertexPositionNormalTexture[] vertices = new VertexPositionNormalTexture[NumberOfVertices];
             short[] indices = new short[NumberOfIndices];
 
-            float deltaRingAngle = (float)MathHelper.Pi / Rings;
+            float deltaRingAngle = MathHelper.Pi / Rings;
             float deltaSegmentAngle = (float)(2.0 * MathHelper.Pi / Segments);
             int vertexOffset = 0;
             int indexOffset = 0;
@@ -59,7 +59,7 @@ namespace GraphiXNA.Graphics.Library
                     if (i != (Rings))
                     {
                         indices[indexOffset] = vertexIndex;
-                        indices[indexOffset + 1] = (short)(vertexIndex + (short)(Segments + 1));
+                        indices[indexOffset + 1] = (short)(vertexIndex + Segments + 1);
                         vertexIndex++;
                         indexOffset += 2;
                     }

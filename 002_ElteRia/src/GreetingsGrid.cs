@@ -155,27 +155,27 @@ namespace ElteRia
             }
 
 
-            for (int x = -2000; x <= 2000; x += 500)
+            for (int x = -Size; x <= Size; x += Increment)
             {
-                for (int z = -2000; z <= 2000; z += 500)
+                for (int z = -Size; z <= Size; z += Increment)
                 {
-                    lineManager.AddLines(new Vector3(x, -2000, z), new Vector3(x, 2000, z), Color.White);
+                    lineManager.AddLines(new Vector3(x, -Size, z), new Vector3(x, Size, z), Color.White);
                 }
             }
 
-            for (int y = -2000; y <= 2000; y += 500)
+            for (int y = -Size; y <= Size; y += Increment)
             {
-                for (int z = -2000; z <= 2000; z += 500)
+                for (int z = -Size; z <= Size; z += Increment)
                 {
-                    lineManager.AddLines(new Vector3(-2000, y, z), new Vector3(2000, y, z), Color.White);
+                    lineManager.AddLines(new Vector3(-Size, y, z), new Vector3(Size, y, z), Color.White);
                 }
             }
 
-            for (int x = -2000; x <= 2000; x += 500)
+            for (int x = -Size; x <= Size; x += Increment)
             {
-                for (int y = -2000; y <= 2000; y += 500)
+                for (int y = -Size; y <= Size; y += Increment)
                 {
-                    lineManager.AddLines(new Vector3(x, y,-2000), new Vector3(x, y, 2000), Color.White);
+                    lineManager.AddLines(new Vector3(x, y,-Size), new Vector3(x, y, Size), Color.White);
                 }
             }
 

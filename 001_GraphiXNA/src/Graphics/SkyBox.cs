@@ -95,7 +95,7 @@ namespace GraphiXNA.Graphics
             indices[j++] = 6;
             indices[j++] = 7;
 
-            m_vb = new VertexBuffer(GraphicsDevice, 8 * 12, BufferUsage.WriteOnly);
+            m_vb = new VertexBuffer(GraphicsDevice, 8 * VertexPositionOnly.StrideSize, BufferUsage.WriteOnly);
             m_ib = new IndexBuffer(GraphicsDevice, 36 * sizeof(short), BufferUsage.WriteOnly, IndexElementSize.SixteenBits);
             decl = new VertexDeclaration(GraphicsDevice, VertexPositionOnly.VertexElements);
 
@@ -113,7 +113,7 @@ namespace GraphiXNA.Graphics
             _SkyBox.Translation = Vector3.Zero;
             Matrix.Multiply(ref _SkyBox, ref Camera._ActiveCamera._Projection, out _SkyBox);
 
-            GraphicsDevice.Vertices[0].SetSource(m_vb, 0, 12);
+            GraphicsDevice.Vertices[0].SetSource(m_vb, 0, VertexPositionOnly.StrideSize);
             GraphicsDevice.Indices = m_ib;
             GraphicsDevice.VertexDeclaration = decl;
             GraphicsDevice.RenderState.DepthBufferEnable = false;
